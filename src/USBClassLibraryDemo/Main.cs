@@ -125,7 +125,7 @@ namespace USBClassLibraryDemo
                 client.Close();
             }
         }
-        string library = @"C:\Windows\System32\bit4npki.dll";
+        string library = System.Configuration.ConfigurationManager.AppSettings["Pkcs11Library"];
         private void Connect()
         {
             try
@@ -191,7 +191,7 @@ namespace USBClassLibraryDemo
                         };
                         try
                         {
-                            this.client = new PluginEvroDex.TMSAdmin.RAAdminServiceSoapClient(basicHttpBinding, new System.ServiceModel.EndpointAddress("https://tms.example/TokenService.asmx?WSDL"));
+                            this.client = new PluginEvroDex.TMSAdmin.RAAdminServiceSoapClient(basicHttpBinding, new System.ServiceModel.EndpointAddress(System.Configuration.ConfigurationManager.AppSettings["TMSUrl"]));
                             this.client.Open();
                         }
                         catch (Exception exp)
@@ -220,6 +220,7 @@ namespace USBClassLibraryDemo
                                     // after the token has been changed.
                                     session.Login(Net.Pkcs11Interop.Common.CKU.CKU_SO, sopin);
                                     session.InitPin(userPinNewToken);
+                                    session.Logout();
                                     this.client.SetUnlockResult(serialNumber, unlockPin);
                                     this.ShowNotific("Token đã được mở khóa thành công!", "Mở khóa Token");
                                 }
