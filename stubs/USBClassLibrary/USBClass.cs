@@ -39,7 +39,7 @@ namespace USBClassLibrary
             }
             present = ListDevices().Select(d => d.Key).ToList();
             timer = new Timer { Interval = 1000 };
-            timer.Tick += (sender, e) => CompareDevices();
+            timer.Tick += (sender, e) => CompareDevices(windowHandle);
             timer.Start();
             return true;
         }
@@ -56,8 +56,14 @@ namespace USBClassLibrary
             return list.Count > 0;
         }
 
-        private void CompareDevices()
+        private void CompareDevices(IntPtr windowHandle)
         {
+            // Device changes are told to the registered window: once it is destroyed, nothing more is raised.
+            if (Control.FromHandle(windowHandle) == null)
+            {
+                timer.Stop();
+                return;
+            }
             List<string> now = ListDevices().Select(d => d.Key).ToList();
             bool attached = now.Except(present).Any();
             bool removed = present.Except(now).Any();
