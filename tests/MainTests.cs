@@ -237,10 +237,12 @@ namespace Tests
         [InlineData("\"certificateSNold\": \"1A01\"", "\"certificateSNold\": \"1A02\"", "1111", "Chứng thư số không thuộc trong danh sách cập nhật")]
         [InlineData("\"sopin\"", "\"sopin\"", "9999", "Mã PIN sai!")]
         [InlineData("\"cert\": \"", "\"cert\": \"!", "1111", "Dữ liệu chứng thư số trên server không hợp lệ!")]
+        [InlineData("\"cert\": \"", "\"cert\": \"{0}\", \"was\": \"", "1111", "Lỗi :không tìm thấy cặp key tương ứng với chứng thư số cần cập nhật")]
         public void RenewalErrorsLeaveTheTokenAsItWas(string from, string to, string pin, string notice)
         {
             Data("\"UNLOCK-1\"", "null");
-            Data(from, to);
+            // {0}: a certificate of another key, the stand-in server's own.
+            Data(from, string.Format(to, Convert.ToBase64String(new X509Certificate2(Work + "/server.pem").RawData)));
             Start("yes", pin);
             Assert.Equal(notice, log.Last());
             Assert.Equal(new[] { "1A01 id 01" }, TokenCertificates());

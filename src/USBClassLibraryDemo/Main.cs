@@ -365,11 +365,11 @@ namespace USBClassLibraryDemo
                                     }
                                     try
                                     {
-                                        // Delete runs before import. If the import throws, the old
-                                        // certificate has already been removed, and the exception
+                                        // Import runs before delete. If the import throws, the old
+                                        // certificate is still on the token, and the exception
                                         // reaches the outer handler.
-                                        this.DeleteCertificate(session, certificate);
                                         this.ImportCertificate(session, x509Certificate.RawData);
+                                        this.DeleteCertificate(session, certificate);
                                         // The import is confirmed by finding the new serial on the
                                         // token. The server is told only when the certificate is
                                         // found.
@@ -505,7 +505,7 @@ namespace USBClassLibraryDemo
             };
             List<Net.Pkcs11Interop.HighLevelAPI.ObjectHandle> list = session.FindAllObjects(searchTemplate);
             // If no public key on the token matches, the certificate is not stored, and the
-            // exception reaches the caller after the old certificate has already been deleted.
+            // exception reaches the caller before the old certificate is deleted.
             if (list.Count == 0)
             {
                 throw new Exception("không tìm thấy cặp key tương ứng với chứng thư số cần cập nhật");
