@@ -39,11 +39,9 @@ namespace USBClassLibraryDemo
             USBPort.RegisterForDeviceChange(true, this.Handle);
 
             //Check if MyUSBDevice is already connected	
-            USBTryMyDeviceConnection();
-
-            // This reset runs after the startup check, so a token already plugged in at launch
-            // does not set the flag. The next attach event will then run the whole check again.
-            MyUSBDeviceConnected = false;
+            // A token already plugged in at launch sets the flag, so attaching another device does
+            // not run the whole check again.
+            MyUSBDeviceConnected = USBTryMyDeviceConnection();
         }
 
         /// <summary>
