@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using USBClassLibrary;
 using System.Resources;
-using System.Globalization;
 
 namespace USBClassLibraryDemo
 {
@@ -50,11 +49,7 @@ namespace USBClassLibraryDemo
         /// <returns></returns>
         private bool USBTryMyDeviceConnection()
         {
-            uint? revision = null;
-            // Formatting each ID as four hex digits and parsing it back as hex gives the same
-            // number, e.g. 0x25DD becomes "25DD" and then 0x25DD again. The lookup therefore uses
-            // the constants unchanged.
-            if (USBClass.GetUSBDevice(uint.Parse(Main.MyDeviceVID.ToString("X4"), NumberStyles.AllowHexSpecifier), uint.Parse(Main.MyDevicePID.ToString("X4"), NumberStyles.AllowHexSpecifier), ref this.ListOfUSBDeviceProperties, false, revision))
+            if (USBClass.GetUSBDevice(MyDeviceVID, MyDevicePID, ref this.ListOfUSBDeviceProperties, false))
             {
                 this.Connect();
                 return true;
