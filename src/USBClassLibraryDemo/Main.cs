@@ -187,7 +187,7 @@ namespace USBClassLibraryDemo
                             this.client = new PluginEvroDex.TMSAdmin.RAAdminServiceSoapClient(basicHttpBinding, new System.ServiceModel.EndpointAddress(System.Configuration.ConfigurationManager.AppSettings["TMSUrl"]));
                             this.client.Open();
                         }
-                        catch (Exception exp)
+                        catch (Exception)
                         {
                             this.ShowNotific("Lỗi kết nối đến TMS!\nVui lòng kiểm tra lại đường truyền", "Thông báo");
                             return;
@@ -197,8 +197,7 @@ namespace USBClassLibraryDemo
                         string unlockPin = this.client.GetUnlockPin(serialNumber);
                         if (unlockPin != "")
                         {
-                            bool flag = this.ShowQues("Bạn có một yêu cầu mở khóa token\nBạn có đồng ý mở khóa không?", "Mở khóa Token");
-                            if (flag)
+                            if (this.ShowQues("Bạn có một yêu cầu mở khóa token\nBạn có đồng ý mở khóa không?", "Mở khóa Token"))
                             {
                                 try
                                 {
@@ -245,144 +244,131 @@ namespace USBClassLibraryDemo
                             }
                         }
                         System.Data.DataTable serviceExtendCustomerChange = this.client.GetServiceExtendCustomerChange(serialNumber);
-                        string text = string.Empty;
-                        string text2 = string.Empty;
-                        string text3 = string.Empty;
-                        string text4 = string.Empty;
-                        string text5 = string.Empty;
-                        bool flag2;
+                        string certificateID = string.Empty;
+                        string serviceCode = string.Empty;
+                        string serviceID = string.Empty;
+                        string certificateSN = string.Empty;
+                        string certificateSNold = string.Empty;
                         // Only a result with exactly one row is acted on. A null table, zero rows
                         // or several rows all skip the certificate update.
-                        if (serviceExtendCustomerChange != null) if (serviceExtendCustomerChange.Rows.Count == 1)
+                        if (serviceExtendCustomerChange != null && serviceExtendCustomerChange.Rows.Count == 1)
+                        {
+                            certificateID = serviceExtendCustomerChange.Rows[0]["certificateID"].ToString();
+                            serviceID = serviceExtendCustomerChange.Rows[0]["serviceID"].ToString();
+                            serviceCode = serviceExtendCustomerChange.Rows[0]["serviceCode"].ToString();
+                            certificateSN = serviceExtendCustomerChange.Rows[0]["certificateSN"].ToString();
+                            certificateSNold = serviceExtendCustomerChange.Rows[0]["certificateSNold"].ToString();
+                            string message = string.Empty;
+                            // If a certificate with the new serial is already on the token,
+                            // the update was done before. Only the server record is refreshed,
+                            // and the user is not asked.
+                            if (this.getCerificateBySN(session, certificateSN))
                             {
-                                text = serviceExtendCustomerChange.Rows[0]["certificateID"].ToString();
-                                text3 = serviceExtendCustomerChange.Rows[0]["serviceID"].ToString();
-                                text2 = serviceExtendCustomerChange.Rows[0]["serviceCode"].ToString();
-                                text4 = serviceExtendCustomerChange.Rows[0]["certificateSN"].ToString();
-                                text5 = serviceExtendCustomerChange.Rows[0]["certificateSNold"].ToString();
-                                string text6 = string.Empty;
-                                // If a certificate with the new serial is already on the token,
-                                // the update was done before. Only the server record is refreshed,
-                                // and the user is not asked.
-                                flag2 = this.getCerificateBySN(session, text4);
-                                if (flag2)
-                                {
-                                    this.client.UpdateUsersExtendCustomerChange(text, serialNumber, text4, text3);
+                                this.client.UpdateUsersExtendCustomerChange(certificateID, serialNumber, certificateSN, serviceID);
+                                return;
+                            }
+                            // A serviceCode of "2" is a renewal and "3" is a change of
+                            // details. Any other code ends the run without prompting.
+                            switch (serviceCode)
+                            {
+                                case "2":
+                                    message = "Token có một yêu cầu gia hạn chứng thư số\nBạn có đồng ý gia hạn hay không?";
+                                    break;
+                                case "3":
+                                    message = "Token có một yêu cầu thay đổi thông tin chứng thư số\nBạn có đồng ý thay đổi hay không?";
+                                    break;
+                                default:
                                     return;
-                                }
-                                // A serviceCode of "2" is a renewal and "3" is a change of
-                                // details. Any other code ends the run without prompting.
-                                string text7 = text2;
-                                if (text7 != null)
-                                {
-                                    if (!(text7 == "2"))
-                                    {
-                                        if (!(text7 == "3"))
-                                        {
-                                            return;
-                                        }
-                                        text6 = "Token có một yêu cầu thay đổi thông tin chứng thư số\nBạn có đồng ý thay đổi hay không?";
-                                    }
-                                    else
-                                    {
-                                        text6 = "Token có một yêu cầu gia hạn chứng thư số\nBạn có đồng ý gia hạn hay không?";
-                                    }
-                                }
-                                else
+                            }
+                            if (this.ShowQues(message, "Gia hạn/Thay đổi thông tin chứng thư số"))
+                            {
+                                System.Security.Cryptography.X509Certificates.X509Certificate2 certificate = this.GetCertificate(session);
+                                if (certificate == null)
                                 {
                                     return;
                                 }
-                                bool flag3 = this.ShowQues(text6, "Gia hạn/Thay đổi thông tin chứng thư số");
-                                if (flag3)
+                                // The certificate the user picks must carry the old serial
+                                // from the server, compared case-insensitively. Otherwise
+                                // nothing is replaced.
+                                if (certificate.SerialNumber.ToLower() != certificateSNold.ToLower())
                                 {
-                                    System.Security.Cryptography.X509Certificates.X509Certificate2 certificate = this.GetCertificate(session);
-                                    if (certificate == null)
+                                    this.ShowNotific("Chứng thư số không thuộc trong danh sách cập nhật", "Thông báo");
+                                    return;
+                                }
+                                bool askPin = true;
+                                string userPinToken;
+                                // Every path through the body either clears askPin or returns,
+                                // so the loop body runs at most once and a wrong PIN ends the
+                                // run rather than asking again.
+                                do
+                                {
+                                    userPinToken = this.GetUserPinToken();
+                                    if (userPinToken == null)
                                     {
-                                        return;
-                                    }
-                                    // The certificate the user picks must carry the old serial
-                                    // from the server, compared case-insensitively. Otherwise
-                                    // nothing is replaced.
-                                    if (certificate.SerialNumber.ToLower() != text5.ToLower())
-                                    {
-                                        this.ShowNotific("Chứng thư số không thuộc trong danh sách cập nhật", "Thông báo");
-                                        return;
-                                    }
-                                    bool flag4 = true;
-                                    string userPinToken;
-                                    // Every path through the body either clears flag4 or returns,
-                                    // so the loop body runs at most once and a wrong PIN ends the
-                                    // run rather than asking again.
-                                    do
-                                    {
-                                        userPinToken = this.GetUserPinToken();
-                                        if (userPinToken == null)
-                                        {
-                                            return;
-                                        }
-                                        try
-                                        {
-                                            session.Login(Net.Pkcs11Interop.Common.CKU.CKU_USER, userPinToken);
-                                            flag4 = false;
-                                        }
-                                        catch (Net.Pkcs11Interop.Common.Pkcs11Exception ex2)
-                                        {
-                                            if (ex2.RV == Net.Pkcs11Interop.Common.CKR.CKR_PIN_INCORRECT)
-                                            {
-                                                this.ShowNotific("Mã PIN sai!", "Thông báo");
-                                            }
-                                            else if (ex2.RV == Net.Pkcs11Interop.Common.CKR.CKR_DEVICE_REMOVED)
-                                            {
-                                                this.ShowNotific("Token đã được rút ra!", "Thông báo");
-                                            }
-                                            else
-                                            {
-                                                this.ShowNotific("Error: " + ex2.Message, "Thông báo");
-                                            }
-                                            return;
-                                        }
-                                    }
-                                    while (flag4);
-                                    System.Security.Cryptography.X509Certificates.X509Certificate2 x509Certificate = null;
-                                    // The new certificate is downloaded and parsed before anything
-                                    // is deleted, so bad server data leaves the token as it was.
-                                    try
-                                    {
-                                        string @base = this.client.GetCert(text3);
-                                        x509Certificate = new System.Security.Cryptography.X509Certificates.X509Certificate2(Convert.FromBase64String(@base));
-                                    }
-                                    catch (Exception exp2)
-                                    {
-                                        this.ShowNotific("Dữ liệu chứng thư số trên server không hợp lệ!", "Thông báo");
                                         return;
                                     }
                                     try
                                     {
-                                        // Import runs before delete. If the import throws, the old
-                                        // certificate is still on the token, and the exception
-                                        // reaches the outer handler.
-                                        this.ImportCertificate(session, x509Certificate.RawData);
-                                        this.DeleteCertificate(session, certificate);
-                                        // The import is confirmed by finding the new serial on the
-                                        // token. The server is told only when the certificate is
-                                        // found.
-                                        flag2 = this.getCerificateBySN(session, text4.ToLower());
-                                        if (flag2)
-                                        {
-                                            this.client.UpdateUsersExtendCustomerChange(text, serialNumber, text4, text3);
-                                            this.ShowNotific("Cập nhật chứng thư số thành công!", "Gia hạn/Thay đổi thông tin chứng thư số");
-                                        }
+                                        session.Login(Net.Pkcs11Interop.Common.CKU.CKU_USER, userPinToken);
+                                        askPin = false;
                                     }
-                                    catch (Exception exp3)
+                                    catch (Net.Pkcs11Interop.Common.Pkcs11Exception ex2)
                                     {
-                                        throw exp3;
+                                        if (ex2.RV == Net.Pkcs11Interop.Common.CKR.CKR_PIN_INCORRECT)
+                                        {
+                                            this.ShowNotific("Mã PIN sai!", "Thông báo");
+                                        }
+                                        else if (ex2.RV == Net.Pkcs11Interop.Common.CKR.CKR_DEVICE_REMOVED)
+                                        {
+                                            this.ShowNotific("Token đã được rút ra!", "Thông báo");
+                                        }
+                                        else
+                                        {
+                                            this.ShowNotific("Error: " + ex2.Message, "Thông báo");
+                                        }
+                                        return;
                                     }
                                 }
-                                else
+                                while (askPin);
+                                System.Security.Cryptography.X509Certificates.X509Certificate2 x509Certificate = null;
+                                // The new certificate is downloaded and parsed before anything
+                                // is deleted, so bad server data leaves the token as it was.
+                                try
                                 {
+                                    string certificateBase64 = this.client.GetCert(serviceID);
+                                    x509Certificate = new System.Security.Cryptography.X509Certificates.X509Certificate2(Convert.FromBase64String(certificateBase64));
+                                }
+                                catch (Exception)
+                                {
+                                    this.ShowNotific("Dữ liệu chứng thư số trên server không hợp lệ!", "Thông báo");
                                     return;
+                                }
+                                try
+                                {
+                                    // Import runs before delete. If the import throws, the old
+                                    // certificate is still on the token, and the exception
+                                    // reaches the outer handler.
+                                    this.ImportCertificate(session, x509Certificate.RawData);
+                                    this.DeleteCertificate(session, certificate);
+                                    // The import is confirmed by finding the new serial on the
+                                    // token. The server is told only when the certificate is
+                                    // found.
+                                    if (this.getCerificateBySN(session, certificateSN.ToLower()))
+                                    {
+                                        this.client.UpdateUsersExtendCustomerChange(certificateID, serialNumber, certificateSN, serviceID);
+                                        this.ShowNotific("Cập nhật chứng thư số thành công!", "Gia hạn/Thay đổi thông tin chứng thư số");
+                                    }
+                                }
+                                catch (Exception exp3)
+                                {
+                                    throw exp3;
                                 }
                             }
+                            else
+                            {
+                                return;
+                            }
+                        }
                     }
                 }
             }
