@@ -187,7 +187,7 @@ namespace USBClassLibraryDemo
                             this.client = new PluginEvroDex.TMSAdmin.RAAdminServiceSoapClient(basicHttpBinding, new System.ServiceModel.EndpointAddress(System.Configuration.ConfigurationManager.AppSettings["TMSUrl"]));
                             this.client.Open();
                         }
-                        catch (Exception)
+                        catch (Exception exp)
                         {
                             this.ShowNotific("Lỗi kết nối đến TMS!\nVui lòng kiểm tra lại đường truyền", "Thông báo");
                             return;
@@ -338,7 +338,7 @@ namespace USBClassLibraryDemo
                                     string certificateBase64 = this.client.GetCert(serviceID);
                                     x509Certificate = new System.Security.Cryptography.X509Certificates.X509Certificate2(Convert.FromBase64String(certificateBase64));
                                 }
-                                catch (Exception)
+                                catch (Exception exp2)
                                 {
                                     this.ShowNotific("Dữ liệu chứng thư số trên server không hợp lệ!", "Thông báo");
                                     return;
@@ -398,20 +398,19 @@ namespace USBClassLibraryDemo
         /// </summary>
         public bool getCerificateBySN(Net.Pkcs11Interop.HighLevelAPI.Session session, string SN)
         {
-            List<Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute> list = new List<Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute>();
-            list.Add(new Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute(Net.Pkcs11Interop.Common.CKA.CKA_CLASS, Net.Pkcs11Interop.Common.CKO.CKO_CERTIFICATE));
-            list.Add(new Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute(Net.Pkcs11Interop.Common.CKA.CKA_TOKEN, true));
-            list.Add(new Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute(Net.Pkcs11Interop.Common.CKA.CKA_CERTIFICATE_TYPE, Net.Pkcs11Interop.Common.CKC.CKC_X_509));
-            List<Net.Pkcs11Interop.HighLevelAPI.ObjectHandle> list2 = session.FindAllObjects(list);
-            if (list2.Count > 0)
+            List<Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute> searchTemplate = new List<Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute>();
+            searchTemplate.Add(new Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute(Net.Pkcs11Interop.Common.CKA.CKA_CLASS, Net.Pkcs11Interop.Common.CKO.CKO_CERTIFICATE));
+            searchTemplate.Add(new Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute(Net.Pkcs11Interop.Common.CKA.CKA_TOKEN, true));
+            searchTemplate.Add(new Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute(Net.Pkcs11Interop.Common.CKA.CKA_CERTIFICATE_TYPE, Net.Pkcs11Interop.Common.CKC.CKC_X_509));
+            List<Net.Pkcs11Interop.HighLevelAPI.ObjectHandle> certificates = session.FindAllObjects(searchTemplate);
+            if (certificates.Count > 0)
             {
-                List<Net.Pkcs11Interop.Common.CKA> list3 = new List<Net.Pkcs11Interop.Common.CKA>();
-                list3.Add(Net.Pkcs11Interop.Common.CKA.CKA_VALUE);
-                foreach (Net.Pkcs11Interop.HighLevelAPI.ObjectHandle objectHandle in list2)
+                List<Net.Pkcs11Interop.Common.CKA> attributes = new List<Net.Pkcs11Interop.Common.CKA>();
+                attributes.Add(Net.Pkcs11Interop.Common.CKA.CKA_VALUE);
+                foreach (Net.Pkcs11Interop.HighLevelAPI.ObjectHandle objectHandle in certificates)
                 {
-                    List<Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute> attributeValue = session.GetAttributeValue(objectHandle, list3);
-                    byte[] array = attributeValue[0].GetValueAsByteArray();
-                    System.Security.Cryptography.X509Certificates.X509Certificate2 certificate = new System.Security.Cryptography.X509Certificates.X509Certificate2(array);
+                    List<Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute> attributeValue = session.GetAttributeValue(objectHandle, attributes);
+                    System.Security.Cryptography.X509Certificates.X509Certificate2 certificate = new System.Security.Cryptography.X509Certificates.X509Certificate2(attributeValue[0].GetValueAsByteArray());
                     if (certificate.SerialNumber.ToLower() == SN.ToLower()) return true;
                 }
             }
@@ -424,35 +423,31 @@ namespace USBClassLibraryDemo
         /// </summary>
         public void DeleteCertificate(Net.Pkcs11Interop.HighLevelAPI.Session session, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate)
         {
-            List<Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute> list = new List<Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute>();
-            list.Add(new Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute(Net.Pkcs11Interop.Common.CKA.CKA_CLASS, Net.Pkcs11Interop.Common.CKO.CKO_CERTIFICATE));
-            list.Add(new Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute(Net.Pkcs11Interop.Common.CKA.CKA_TOKEN, true));
-            list.Add(new Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute(Net.Pkcs11Interop.Common.CKA.CKA_CERTIFICATE_TYPE, Net.Pkcs11Interop.Common.CKC.CKC_X_509));
-            List<Net.Pkcs11Interop.HighLevelAPI.ObjectHandle> list2 = session.FindAllObjects(list);
-            if (list2.Count == 0)
+            List<Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute> searchTemplate = new List<Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute>();
+            searchTemplate.Add(new Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute(Net.Pkcs11Interop.Common.CKA.CKA_CLASS, Net.Pkcs11Interop.Common.CKO.CKO_CERTIFICATE));
+            searchTemplate.Add(new Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute(Net.Pkcs11Interop.Common.CKA.CKA_TOKEN, true));
+            searchTemplate.Add(new Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute(Net.Pkcs11Interop.Common.CKA.CKA_CERTIFICATE_TYPE, Net.Pkcs11Interop.Common.CKC.CKC_X_509));
+            List<Net.Pkcs11Interop.HighLevelAPI.ObjectHandle> certificates = session.FindAllObjects(searchTemplate);
+            if (certificates.Count == 0)
             {
                 throw new Exception("Không tồn tại chứng thư số trong token");
             }
-            bool flag = false;
-            using (List<Net.Pkcs11Interop.HighLevelAPI.ObjectHandle>.Enumerator enumerator = list2.GetEnumerator())
+            bool deleted = false;
+            foreach (Net.Pkcs11Interop.HighLevelAPI.ObjectHandle objectHandle in certificates)
             {
-                while (enumerator.MoveNext())
+                List<Net.Pkcs11Interop.Common.CKA> attributes = new List<Net.Pkcs11Interop.Common.CKA>();
+                attributes.Add(Net.Pkcs11Interop.Common.CKA.CKA_VALUE);
+                List<Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute> attributeValue = session.GetAttributeValue(objectHandle, attributes);
+                System.Security.Cryptography.X509Certificates.X509Certificate2 x509Certificate = new System.Security.Cryptography.X509Certificates.X509Certificate2(attributeValue[0].GetValueAsByteArray());
+                // Serials are trimmed and lowercased on both sides, so differences in case or
+                // spacing do not stop a match.
+                if (x509Certificate.SerialNumber.Trim().ToLower() == certificate.SerialNumber.Trim().ToLower())
                 {
-                    Net.Pkcs11Interop.HighLevelAPI.ObjectHandle objectHandle = enumerator.Current;
-                    List<Net.Pkcs11Interop.Common.CKA> list4 = new List<Net.Pkcs11Interop.Common.CKA>();
-                    list4.Add(Net.Pkcs11Interop.Common.CKA.CKA_VALUE);
-                    List<Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute> attributeValue = session.GetAttributeValue(objectHandle, list4);
-                    System.Security.Cryptography.X509Certificates.X509Certificate2 x509Certificate = new System.Security.Cryptography.X509Certificates.X509Certificate2(attributeValue[0].GetValueAsByteArray());
-                    // Serials are trimmed and lowercased on both sides, so differences in case or
-                    // spacing do not stop a match.
-                    if (x509Certificate.SerialNumber.Trim().ToLower() == certificate.SerialNumber.Trim().ToLower())
-                    {
-                        session.DestroyObject(objectHandle);
-                        flag = true;
-                    }
+                    session.DestroyObject(objectHandle);
+                    deleted = true;
                 }
             }
-            if (!flag)
+            if (!deleted)
             {
                 throw new Exception("Không tìm thấy chứng thư số cần xóa sau khi cập nhật");
             }
@@ -482,22 +477,22 @@ namespace USBClassLibraryDemo
                 new Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute(Net.Pkcs11Interop.Common.CKA.CKA_MODULUS, rsaKeyParameters.Modulus.ToByteArrayUnsigned()),
                 new Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute(Net.Pkcs11Interop.Common.CKA.CKA_PUBLIC_EXPONENT, rsaKeyParameters.Exponent.ToByteArrayUnsigned())
             };
-            List<Net.Pkcs11Interop.HighLevelAPI.ObjectHandle> list = session.FindAllObjects(searchTemplate);
+            List<Net.Pkcs11Interop.HighLevelAPI.ObjectHandle> publicKeys = session.FindAllObjects(searchTemplate);
             // If no public key on the token matches, the certificate is not stored, and the
             // exception reaches the caller before the old certificate is deleted.
-            if (list.Count == 0)
+            if (publicKeys.Count == 0)
             {
                 throw new Exception("không tìm thấy cặp key tương ứng với chứng thư số cần cập nhật");
             }
             // When several public keys match, the first one found supplies the label and ID.
-            Net.Pkcs11Interop.HighLevelAPI.ObjectHandle objectHandle = list[0];
-            List<Net.Pkcs11Interop.Common.CKA> list2 = new List<Net.Pkcs11Interop.Common.CKA>();
-            list2.Add(Net.Pkcs11Interop.Common.CKA.CKA_LABEL);
-            list2.Add(Net.Pkcs11Interop.Common.CKA.CKA_ID);
-            List<Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute> attributeValue = session.GetAttributeValue(objectHandle, list2);
+            Net.Pkcs11Interop.HighLevelAPI.ObjectHandle objectHandle = publicKeys[0];
+            List<Net.Pkcs11Interop.Common.CKA> attributes = new List<Net.Pkcs11Interop.Common.CKA>();
+            attributes.Add(Net.Pkcs11Interop.Common.CKA.CKA_LABEL);
+            attributes.Add(Net.Pkcs11Interop.Common.CKA.CKA_ID);
+            List<Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute> attributeValue = session.GetAttributeValue(objectHandle, attributes);
             // CKA_SERIAL_NUMBER is filled with the raw unsigned integer bytes of the serial, while
             // subject and issuer are DER-encoded names.
-            List<Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute> objectAttribute = new List<Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute>
+            List<Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute> certificateTemplate = new List<Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute>
             {
                 new Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute(Net.Pkcs11Interop.Common.CKA.CKA_CLASS, Net.Pkcs11Interop.Common.CKO.CKO_CERTIFICATE),
                 new Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute(Net.Pkcs11Interop.Common.CKA.CKA_TOKEN, true),
@@ -511,17 +506,17 @@ namespace USBClassLibraryDemo
                 new Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute(Net.Pkcs11Interop.Common.CKA.CKA_SERIAL_NUMBER, x509Certificate.SerialNumber.ToByteArrayUnsigned()),
                 new Net.Pkcs11Interop.HighLevelAPI.ObjectAttribute(Net.Pkcs11Interop.Common.CKA.CKA_VALUE, x509Certificate.GetEncoded())
             };
-            return session.CreateObject(objectAttribute);
+            return session.CreateObject(certificateTemplate);
         }
         /// <summary>
         /// Returns the certificate the user picked in the dialog. An exception gives null, which
         /// the caller treats the same as a cancel.
         /// </summary>
-        private System.Security.Cryptography.X509Certificates.X509Certificate2 GetCertificate(Net.Pkcs11Interop.HighLevelAPI.Session session_)
+        private System.Security.Cryptography.X509Certificates.X509Certificate2 GetCertificate(Net.Pkcs11Interop.HighLevelAPI.Session session)
         {
             try
             {
-                CertificateSelection certificateSelection = new CertificateSelection(session_);
+                CertificateSelection certificateSelection = new CertificateSelection(session);
                 certificateSelection.ShowDialog();
                 return certificateSelection.selectedSigningCert;
             }
