@@ -113,7 +113,7 @@ namespace USBClassLibraryDemo
         {
             // The service client exists only after a token has been handled, so it is closed only
             // when it was created.
-            if (!(client == null))
+            if (client != null)
             {
                 client.Close();
             }
